@@ -12,12 +12,14 @@ namespace mp4muxer
 {
     /// <summary>
     /// The main window: the box tree of an MP4 reader's read log, with the selected box's
-    /// position and properties beside it.
+    /// position and properties beside it, and the chapter list.
     /// </summary>
     public class MainForm : Form
     {
         private readonly TreeView tree = new TreeView();
         private readonly ListBox properties = new ListBox();
+        private readonly BindingSource chapters = new BindingSource();
+        private readonly DataGridView chapterGrid = new DataGridView();
 
         public MainForm()
         {
@@ -35,10 +37,21 @@ namespace mp4muxer
             tree.AfterSelect += (sender, e) => showProperties(e.Node);
             properties.Dock = DockStyle.Fill;
 
+            // The grid makes its timeCode and chapterName columns from Chapter, and new rows come
+            // from Add chapter: Mono's grid fails on rows added from its own new row.
+            chapters.DataSource = typeof(Chapter);
+            chapterGrid.DataSource = chapters;
+            chapterGrid.AllowUserToAddRows = false;
+            chapterGrid.Dock = DockStyle.Right;
+            chapterGrid.Width = 300;
+
             var tools = new ToolStrip();
             tools.Items.Add("Open", null, (sender, e) => openLog());
+            tools.Items.Add("Import chapters", null, (sender, e) => importChapters());
+            tools.Items.Add("Add chapter", null, (sender, e) => chapters.AddNew());
+            tools.Items.Add("Export chapters", null, (sender, e) => exportChapters());
 
-            Controls.AddRange(new Control[] {properties, tree, tools});
+            Controls.AddRange(new Control[] {properties, tree, chapterGrid, tools});
         }
 
         private void openLog()
@@ -48,6 +61,40 @@ namespace mp4muxer
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     new AtomTree().fill(tree, File.ReadAllLines(dialog.FileName));
+                }
+            }
+        }
+
+        private void importChapters()
+        {
+            using (var dialog = new OpenFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    using (var reader = new StreamReader(dialog.FileName))
+                    {
+                        Chapter.read(chapters, reader);
+                    }
+                }
+            }
+        }
+
+        private void exportChapters()
+        {
+            // Takes in what was just typed, so that it is written too.
+            chapterGrid.EndEdit();
+            chapters.EndEdit();
+            using (var dialog = new SaveFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    using (var writer = new StreamWriter(dialog.FileName))
+                    {
+                        if (!Chapter.write(chapters, writer))
+                        {
+                            MessageBox.Show(this, "A chapter has no time code.", Text);
+                        }
+                    }
                 }
             }
         }
