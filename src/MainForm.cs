@@ -12,7 +12,7 @@ namespace mp4muxer
 {
     /// <summary>
     /// The main window: the box tree of an MP4 reader's read log, with the selected box's
-    /// position and properties beside it, and the chapter list.
+    /// position and properties beside it, the chapter list and the update check.
     /// </summary>
     public class MainForm : Form
     {
@@ -50,6 +50,7 @@ namespace mp4muxer
             tools.Items.Add("Import chapters", null, (sender, e) => importChapters());
             tools.Items.Add("Add chapter", null, (sender, e) => chapters.AddNew());
             tools.Items.Add("Export chapters", null, (sender, e) => exportChapters());
+            tools.Items.Add("Check for updates", null, (sender, e) => checkForUpdates());
 
             Controls.AddRange(new Control[] {properties, tree, chapterGrid, tools});
         }
@@ -96,6 +97,16 @@ namespace mp4muxer
                         }
                     }
                 }
+            }
+        }
+
+        private void checkForUpdates()
+        {
+            var reader = new RssReader();
+            string release = reader.getRelease();
+            if (release != null)
+            {
+                MessageBox.Show(this, reader.getTitle() + ", release " + release + "\n\n" + reader.getVersionInfo(), Text);
             }
         }
 
