@@ -1,6 +1,5 @@
 #region
 
-using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
