@@ -75,7 +75,8 @@ namespace mp4muxer
                     string chapterName = line.Substring(indexOf + format.Length);
                     if (chapterName.Length == 0)
                     {
-                        continue;
+                        // write saves a null name as an empty value, so it is read back as null.
+                        chapterName = null;
                     }
                     var chapterElement = new Chapter(timeCode, chapterName);
                     source.Add(chapterElement);
@@ -104,7 +105,7 @@ namespace mp4muxer
                 string line = null;
                 line = string.Format("CHAPTER{0:D2}={1}", i, chapterElement.timeCode);
                 writer.WriteLine(line);
-                // A null name is written as an empty value, and read skips such a pair.
+                // A null name is written as an empty value, and read gives it back as null.
                 line = string.Format("CHAPTER{0:D2}NAME={1}", i, chapterElement.chapterName);
                 writer.WriteLine(line);
                 source.MoveNext();
