@@ -47,6 +47,10 @@ namespace mp4muxer
                                 MessageBoxIcon.Hand);
                 return false;
             }
+            finally
+            {
+                reader.Close();
+            }
 
             //Advance to the RSS node
             for (int i = 0; i < doc.ChildNodes.Count; i ++)
@@ -57,8 +61,11 @@ namespace mp4muxer
                 }
             }
 
-            // Assumes an rss element was found; channel keeps its old value if no channel child
-            // exists.
+            if (RSSNode == null)
+            {
+                return false;
+            }
+            // channel keeps its old value if no channel child exists.
             for (int i = 0; i < RSSNode.ChildNodes.Count; i ++)
             {
                 if (RSSNode.ChildNodes[i].Name == "channel")
@@ -76,17 +83,16 @@ namespace mp4muxer
             {
                 return null;
             }
-            // The release item is taken by position, as the seventh child of channel, not found by
-            // name.
-            if (channel.ChildNodes[6].Name == "item")
+            // The release item is the first item child of channel.
+            item = channel["item"];
+            if (item != null)
             {
-                item = channel.ChildNodes[6];
                 versionInfo = item["description"].InnerText;
                 title = item["title"].InnerText;
 
                 string xmlText = item.InnerXml;
                 var m = Regex.Match(xmlText,
-                                    "shortVersionString=\"([0-9].[0-9].[0-9]*)\\\"");
+                                    "shortVersionString=\"([0-9]+.[0-9]+.[0-9]*)\\\"");
                 // Matching the whole attribute and then removing the name and quotes leaves only
                 // the value, so shortVersionString="1.2.34" gives 1.2.34.
                 version = m.ToString().Replace("shortVersionString=", "").Replace("\"", "");
@@ -96,7 +102,7 @@ namespace mp4muxer
                                 "version=\"([0-9]*)\\\"");
                 release = m.ToString().Replace("version=", "").Replace("\"", "");
             }
-            // Stays null if the load fails or the seventh child is not an item.
+            // Stays null if the load fails or channel has no item.
             return release;
         }
 

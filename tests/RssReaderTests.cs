@@ -56,10 +56,10 @@ namespace mp4muxer.Tests
         }
 
         [Fact]
-        public void getReleaseIsNullWhenTheSeventhChildIsNoItem()
+        public void getReleaseIsNullWhenChannelHasNoItem()
         {
             string release;
-            RssReader reader = getRelease(feed.Replace("<item>", "<copyright>none</copyright><item>"), out release);
+            RssReader reader = getRelease(feed.Replace("item>", "entry>"), out release);
 
             Assert.Null(release);
             Assert.Null(reader.getTitle());
