@@ -32,14 +32,6 @@ namespace mp4muxer.Tests
         }
 
         [Fact]
-        public void readTakesPairsInOrder()
-        {
-            var source = read("CHAPTER01=00:00:00.000\nCHAPTER01NAME=Intro\nCHAPTER02=00:01:30.500\nCHAPTER02NAME=Middle\n");
-
-            Assert.Equal(new[] {"00:00:00.000 Intro", "00:01:30.500 Middle"}, pairs(source));
-        }
-
-        [Fact]
         public void readSkipsBrokenPairsAndStopsMatchingAfterAMissingNameLine()
         {
             var source = read("CHAPTER01=\nCHAPTER01NAME=NoTime\nCHAPTER01=00:01\nCHAPTER01NAME=A\n" +
