@@ -52,7 +52,7 @@ namespace mp4muxer
             return -1;
         }
 
-        private string getType(string item, int type)
+        private string getValue(string item, int type)
         {
             int len = types[type].Length;
             return item.Substring(len);
@@ -69,7 +69,7 @@ namespace mp4muxer
 
             // The first line is taken as the root; getType returns -1 for an unknown line, which
             // would fail on the prefix lookup.
-            TreeNode node = new TreeNode(this.getType(item, type));
+            TreeNode node = new TreeNode(this.getValue(item, type));
             this.fill(node);
 
             tree.Nodes.Clear();
@@ -99,31 +99,31 @@ namespace mp4muxer
 	                    // as strings in the Tag.
 	                    node.Tag= new ArrayList();
 
-	                    ((ArrayList)node.Tag).Add("Pos = " + this.getType(item, type));
+	                    ((ArrayList)node.Tag).Add("Pos = " + this.getValue(item, type));
 
 	                    root.Nodes.Add(node);
                         break;
                     case CHILD_TYPE:
                         // Strips the "data-size = " label so only the box type and the size value
                         // remain as the node text.
-                        node.Text = this.getType(item, AtomTree.CHILD_TYPE).Replace("data-size = ", "");
+                        node.Text = this.getValue(item, AtomTree.CHILD_TYPE).Replace("data-size = ", "");
                         break;
                     case PROPERTY:
-                    	string tmp = this.getType(item, type);
-                        ((ArrayList)node.Tag).Add(tmp);
+                    	string property = this.getValue(item, type);
+                        ((ArrayList)node.Tag).Add(property);
 
-                        if(tmp.StartsWith("handlerType"))
+                        if(property.StartsWith("handlerType"))
                         {
 	                        // Index 1 marks video tracks and index 2 audio, matching the tree's
 	                        // image list.
-	                        if(tmp.IndexOf("vide") != -1)
+	                        if(property.IndexOf("vide") != -1)
 	                        {
 		                        // track info video
 		                        node.Parent.Parent.ImageIndex = 1;
 		                        node.Parent.Parent.SelectedImageIndex = 1;
 	                        }
 	
-	                        if(tmp.IndexOf("soun") != -1)
+	                        if(property.IndexOf("soun") != -1)
 	                        {
 	                            // track info audio
 	                            node.Parent.Parent.ImageIndex = 2;
