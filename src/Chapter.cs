@@ -78,8 +78,7 @@ namespace mp4muxer
                         // write saves a null name as an empty value, so it is read back as null.
                         chapterName = null;
                     }
-                    var chapterElement = new Chapter(timeCode, chapterName);
-                    source.Add(chapterElement);
+                    source.Add(new Chapter(timeCode, chapterName));
                     line = reader.ReadLine();
                     chapterNo ++;
                 }
@@ -102,8 +101,7 @@ namespace mp4muxer
                     // Returns partway through, after earlier pairs are already written.
                     return false;
                 }
-                string line = null;
-                line = string.Format("CHAPTER{0:D2}={1}", i, chapterElement.timeCode);
+                string line = string.Format("CHAPTER{0:D2}={1}", i, chapterElement.timeCode);
                 writer.WriteLine(line);
                 // A null name is written as an empty value, and read gives it back as null.
                 line = string.Format("CHAPTER{0:D2}NAME={1}", i, chapterElement.chapterName);
