@@ -78,13 +78,12 @@ namespace mp4muxer
 
         public string getRelease()
         {
-            XmlNode item = null;
             if (!load())
             {
                 return null;
             }
             // The release item is the first item child of channel.
-            item = channel["item"];
+            XmlNode item = channel["item"];
             if (item != null)
             {
                 versionInfo = item["description"].InnerText;
@@ -97,7 +96,6 @@ namespace mp4muxer
                 // the value, so shortVersionString="1.2.34" gives 1.2.34.
                 version = m.ToString().Replace("shortVersionString=", "").Replace("\"", "");
 
-                xmlText = item.InnerXml;
                 m = Regex.Match(xmlText,
                                 "version=\"([0-9]*)\\\"");
                 release = m.ToString().Replace("version=", "").Replace("\"", "");
